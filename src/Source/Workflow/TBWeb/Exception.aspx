@@ -1,0 +1,6 @@
+<%@ Page Language="C#" %>
+<html>
+<body>
+    <pre><%= HttpUtility.HtmlEncode(Session["ExceptionContent"]) %></pre>
+</body>
+</html>
