@@ -60,8 +60,7 @@ namespace ASP
                 //    Read about: http://support.microsoft.com/kb/309640.
                 //    In this situation, we set it manaully in the asynced calls with the correct session id within http context, 
                 //    which is a two-ways method by our logic design.
-                HttpContext httpContext = Context;
-                if (!object.ReferenceEquals(null, httpContext))
+                if (!object.ReferenceEquals(null, Context))
                 {
                     HttpSessionState session = Context.Session;
                     if (!object.ReferenceEquals(null, session))
